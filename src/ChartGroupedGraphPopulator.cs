@@ -80,6 +80,41 @@ namespace i2.Notebook.NuGraph.Extensions
     }
 
     /// <summary>
+    /// Populates the visited graph: one ChartGroupedVertex per end, or per group of ends, then the
+    /// ChartGroupedEdges between them.
+    /// </summary>
+    protected override void InternalCompute()
+    {
+      // EndModel to ChartGroupedVertex mapping, also for ends whose group another vertex stands for.
+      Dictionary<EndModel, ChartGroupedVertex> endToVertex = new Dictionary<EndModel, ChartGroupedVertex>();
+      // LNGroup to the ChartGroupedVertex, of the first end met, that stands for the whole group.
+      Dictionary<LNGroup, ChartGroupedVertex> groupToVertex = new Dictionary<LNGroup, ChartGroupedVertex>();
+      foreach (EndModel endModel in this.chartModel.Ends)
+      {
+        // Without layout rules, every visible end is added.
+        VertexAction action = this.layoutRules ? this.LayoutVertexAction(endModel)
+          : (endModel.IsVisible ? VertexAction.Add : VertexAction.Ignore);
+        if (action == VertexAction.Ignore)
+          continue;
+        ChartGroupedVertex cgv = new ChartGroupedVertex(this.mChart, endModel);
+        if (action == VertexAction.Avoid)
+        {
+          this.avoidItems.Add(cgv);
+          continue;
+        }
+        endToVertex.Add(endModel, cgv);
+        if (!cgv.IsGrouped)
+          this.VisitedGraph.AddVertex(cgv);
+        else if (!groupToVertex.ContainsKey(cgv.Group))
+        {
+          groupToVertex.Add(cgv.Group, cgv);
+          this.VisitedGraph.AddVertex(cgv);
+        }
+      }
+      this.CreateEdges(this.VisitedGraph.IsDirected, endToVertex, groupToVertex);
+    }
+
+    /// <summary>
     /// Determines whether an EndModel should be ignored, avoided, or added to the layout set.
     /// </summary>
     /// <param name="endModel">An EndModel to determine the disposition of.</param>
@@ -226,6 +261,38 @@ namespace i2.Notebook.NuGraph.Extensions
         // Adjust the startIndex of this iterator.
         startIndex += count;
       }
+    }
+
+    /// <summary>
+    /// Adds the link to the edge from v1 to v2 (or, when not directed, from v2 to v1), or creates
+    /// that edge in the visited graph when there is none yet.
+    /// </summary>
+    /// <param name="link">The link to aggregate.</param>
+    /// <param name="v1">Source vertex.</param>
+    /// <param name="v2">Target vertex.</param>
+    /// <param name="directed">Whether edges have a direction.</param>
+    /// <param name="dictionary">Source and target vertex to the edge between them.</param>
+    private void AddEdgeIfNecessary(LinkModel link, ChartGroupedVertex v1, ChartGroupedVertex v2, bool directed, Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>> dictionary)
+    {
+      Dictionary<ChartGroupedVertex, ChartGroupedEdge> targets;
+      ChartGroupedEdge edge = null;
+      if (dictionary.TryGetValue(v1, out targets))
+        targets.TryGetValue(v2, out edge);
+      if (edge == null && !directed && dictionary.TryGetValue(v2, out targets))
+        targets.TryGetValue(v1, out edge);
+      if (edge != null)
+      {
+        edge.AddLink(link);
+        return;
+      }
+      edge = new ChartGroupedEdge(v1, v2, link);
+      this.VisitedGraph.AddEdge(edge);
+      if (!dictionary.TryGetValue(v1, out targets))
+      {
+        targets = new Dictionary<ChartGroupedVertex, ChartGroupedEdge>();
+        dictionary.Add(v1, targets);
+      }
+      targets.Add(v2, edge);
     }
   }
 }

@@ -210,6 +210,18 @@ namespace i2.Notebook.NuGraph.Extensions
             if (handler != null) handler(v);
         }
         /// <summary>
+        /// RemoveVertex
+        /// </summary>
+        /// <remarks>List.Remove drops only the first equal entry, so one call removes one copy.</remarks>
+        /// <param name="v"></param>
+        /// <returns></returns>
+        public virtual bool RemoveVertex(TVertex v)
+        {
+            bool rtn = mAllVertices.Remove(v);
+            if (rtn) OnVertexRemoved(v);
+            return (rtn);
+        }
+        /// <summary>
         /// RemoveVertices
         /// </summary>
         /// <param name="vertices"></param>
@@ -219,8 +231,7 @@ namespace i2.Notebook.NuGraph.Extensions
             int rtn = 0;
             foreach (TVertex v in vertices)
             {
-                // RemoveVertex is not in this file; the count only grows for calls that return
-                // true.
+                // The count only grows for calls that return true.
                 if (RemoveVertex(v)) ++rtn;
             }
             return (rtn);
