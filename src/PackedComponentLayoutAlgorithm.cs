@@ -319,8 +319,8 @@ namespace i2.Notebook.NuGraph.Extensions
             {
                 mVisitedGraph = visitedGraph;
                 mVisitedLayout = visitedLayout;
-                // Rect.Empty is the identity for Union, so the first vertex or edge added sets the
-                // box outright.
+                // The first vertex or edge added sets the box outright; Union only widens it after
+                // that, since a union with Rect.Empty gives NaN sizes under Mono.
                 mBoundingBox = Rect.Empty;
                 mMargin = margin;
             }
@@ -328,7 +328,9 @@ namespace i2.Notebook.NuGraph.Extensions
             public override bool AddVertex(TVertex v)
             {                
                 bool added = base.AddVertex(v);
-                if (added)
+                if (added && mBoundingBox.IsEmpty)
+                    mBoundingBox = mVisitedLayout.BoundingBox(v);
+                else if (added)
                     mBoundingBox.Union(mVisitedLayout.BoundingBox(v));
 
                 return added;
@@ -337,7 +339,9 @@ namespace i2.Notebook.NuGraph.Extensions
             public override bool AddEdge(TEdge e)
             {                
                 bool added = base.AddEdge(e);
-                if (added)
+                if (added && mBoundingBox.IsEmpty)
+                    mBoundingBox = mVisitedLayout.BoundingBox(e);
+                else if (added)
                     mBoundingBox.Union(mVisitedLayout.BoundingBox(e));
 
                 return added;
