@@ -17,12 +17,9 @@ public class LayoutPopulatorTests
     [Fact]
     public void ReadsBoxesAndFirstLinkCornersAndStripsTheOtherLinks()
     {
-        var chart = new LNChart6();
-        LNEnd a = TestCharts.End(chart, 1, 0, 0);
-        LNEnd c = TestCharts.End(chart, 3, 0, 100), d = TestCharts.End(chart, 4, 50, 120);
-        chart.AddGroup(c, d);
-        LNLink first = chart.AddLink(10, a, c, LinkDirection.None);
-        first.AddCorner(30, 40);
+        LNEnd a, c, d;
+        LNLink first;
+        var chart = TestCharts.EndAndGroup(out a, out c, out d, out first);
         first.AddCorner(30, 80);
         LNLink second = chart.AddLink(11, d, a, LinkDirection.None);
         second.AddCorner(1, 1);

@@ -21,12 +21,9 @@ public class RendererTests
     [Fact]
     public void MovesGroupsByExtentAndSingleEndsByAnchorAndWritesCorners()
     {
-        var chart = new LNChart6();
-        LNEnd a = TestCharts.End(chart, 1, 0, 0);
-        LNEnd c = TestCharts.End(chart, 3, 0, 100), d = TestCharts.End(chart, 4, 50, 120);
-        chart.AddGroup(c, d);
-        LNLink link = chart.AddLink(10, a, c, LinkDirection.None);
-        link.AddCorner(30, 40);
+        LNEnd a, c, d;
+        LNLink link;
+        var chart = TestCharts.EndAndGroup(out a, out c, out d, out link);
         var graph = TestCharts.Populate(chart, false).VisitedGraph;
         var layout = TestCharts.LayOut(chart, graph);
         List<ChartVertex> vertices = graph.Vertices.ToList();

@@ -17,6 +17,19 @@ static class TestCharts
         return chart.AddEnd(id, "Person", "E" + id, x + 5, y + 5, x, y, 20, 10);
     }
 
+    /// <summary>End 1, and the group of ends 3 and 4 below it, joined by link 10 with a corner at 30, 40.</summary>
+    public static LNChart6 EndAndGroup(out LNEnd a, out LNEnd c, out LNEnd d, out LNLink link)
+    {
+        var chart = new LNChart6();
+        a = End(chart, 1, 0, 0);
+        c = End(chart, 3, 0, 100);
+        d = End(chart, 4, 50, 120);
+        chart.AddGroup(c, d);
+        link = chart.AddLink(10, a, c, LinkDirection.None);
+        link.AddCorner(30, 40);
+        return chart;
+    }
+
     public static ChartGroupedGraphPopulator<UndirectedChartGraph> Populate(LNChart6 chart, bool layoutRules)
     {
         var graph = new UndirectedChartGraph(ManagedChartUtilities.GetChartModel(chart));
