@@ -114,8 +114,7 @@ public class MapperTests
         Assert.Equal(-0.5, MapperUtilities.GetAspectRatioError(0.5, 1));
         Assert.Equal(0.5, MapperUtilities.AdjustedEfficiency(20, 10, 1.0));
         Assert.Equal(0.25, MapperUtilities.AdjustedEfficiency(10, 20, 100, 1.0));
-        Assert.Equal(new IComponentInfo[] { new Box(1, 3), new Box(1, 2) }.Select(b => b.Height),
-            MapperUtilities.OrderComponentsHighestFirst(Boxes(1, 2, 1, 3)).Select(b => b.Height));
+        Assert.Equal(new[] { 3.0, 2 }, MapperUtilities.OrderComponentsHighestFirst(Boxes(1, 2, 1, 3)).Select(b => b.Height));
 
         var mapping = new ComponentMapping();
         mapping.AddMappedComponent(new MappedComponentInfo(10, 5, new Box(30, 15)));
