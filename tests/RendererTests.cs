@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using i2.Notebook.Internal.Models;
 using i2.Notebook.NuGraph.Extensions;
 using i2.NuGraph.Charts;
 using i2.NuGraph.Layout;
