@@ -289,9 +289,10 @@ namespace i2.Notebook.NuGraph.Extensions
         /// <returns></returns>
         public virtual bool RemoveEdge(TEdge e)
         {
-            // Unlike AddEdge this raises no EdgeRemoved event, and List.Remove drops only the
-            // first equal entry, so one call removes one copy of a parallel edge.
+            // List.Remove drops only the first equal entry, so one call removes one copy of a
+            // parallel edge.
             bool rtn = mAllEdges.Remove(e);
+            if (rtn) OnEdgeRemoved(e);
             return (rtn);
         }   
         /// <summary>

@@ -103,6 +103,7 @@ public class GraphContainerTests
         graph.VertexAdded += v => events.Add("+" + v);
         graph.VertexRemoved += v => events.Add("-" + v);
         graph.EdgeAdded += e => events.Add("+" + e);
+        graph.EdgeRemoved += e => events.Add("-" + e);
         graph.AddVertices(new[] { "b", "a", "b" });
         var ab = new Edge("a", "b");
         graph.AddEdge(ab);
@@ -112,6 +113,7 @@ public class GraphContainerTests
         Assert.Equal(new[] { "b" }, graph.Vertices);
         Assert.True(graph.RemoveEdge(ab));
         Assert.False(graph.RemoveEdge(ab));
+        Assert.Equal(new[] { "-b", "-a", "-ab" }, events.Skip(4));
         graph.AddVertices(new[] { "c", "a" });
         Assert.Equal(new[] { "a", "b", "c" }, graph.SortVertices(Comparer<string>.Default));
     }
