@@ -83,6 +83,9 @@ public class MapperTests
         // A component taller than the root can only grow it downward.
         var down = new MapperGrowingRectangle<ComponentMapping>(10.0).Mapping(Boxes(10, 10, 10, 20));
         Assert.Equal(new[] { 0.0, 10 }, Places(down)[1]);
+        // A later component wider and taller than the root takes the root's height and goes right.
+        var larger = new MapperGrowingRectangle<ComponentMapping>(1.0).Mapping(Boxes(10, 10, 20, 20));
+        Assert.Equal(new[] { 10.0, 0 }, Places(larger)[1]);
         Assert.Null(new MapperGrowingRectangle<ComponentMapping>(1.0).Mapping(Boxes()));
     }
 
@@ -97,6 +100,9 @@ public class MapperTests
         Assert.Equal(1.0, bisection.Compute().AspectRatio);
         Assert.Equal(1.0, brent.Compute().AspectRatio);
         Assert.True(bisection.MappingCount > 2 && brent.MappingCount > 2);
+        // The middle width's rows come out narrower than it; the bound still moves to the middle.
+        var optimal = new MapperOptimalTileToRows<ComponentMapping>(1.0).Mapping(Boxes(50, 20, 50, 10, 20, 20, 20, 50));
+        Assert.InRange(optimal.AspectRatio, 0.99, 1.01);
 
         // Both ends too wide: no sign change, so the better end comes back after two mappings.
         var noChange = new BisectionWidthAdjuster<ComponentMapping>(map, 0.1, 30, 90, 1, 0.01, 22);

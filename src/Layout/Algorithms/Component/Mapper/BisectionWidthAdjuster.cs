@@ -120,8 +120,7 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
         }
         else
         {
-          // The upper bound takes the mapping's measured width, which can differ from midWidth.
-          upperWidth = midMapping.Width;
+          upperWidth = midWidth;
           upperError = midError;
           upperSign = midSign;
           upperMapping = midMapping;

@@ -58,8 +58,6 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
                 }
                 else
                 {
-                    // If neither growth direction is possible, GrowNode returns null and reading
-                    // slot.X throws.
                     slot = GrowNode(compInfo.Width, compInfo.Height);
                 }
                 var mappedCompInfo = new MappedComponentInfo(slot.X, slot.Y, compInfo);
@@ -108,6 +106,13 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
 
         private Node GrowNode(double w, double h)
         {
+            // A component wider and taller than the root fits neither strip, so the root first
+            // takes its height, leaving the space below the old root unused, and grows right.
+            if (w > mRoot.W && h > mRoot.H)
+            {
+                mRoot.H = h;
+            }
+
             // Growing down needs the component no wider than the root, and growing right needs it
             // no taller, so the new strip is one rectangle.
             var canGrowDown = (w <= mRoot.W);
