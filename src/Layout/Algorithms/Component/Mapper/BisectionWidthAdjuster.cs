@@ -66,14 +66,14 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
       TMapping lowerMapping = mGetMappingFunc(lowerWidth);
       double lowerError = MapperUtilities.GetAspectRatioError(
           lowerMapping.AspectRatio, DesiredAspectRatio);
-      int lowerSign = (int)Math.Sign(lowerError);
+      int lowerSign = Math.Sign(lowerError);
       mMappingCount = 1;
 
       double upperWidth = mUpperWidth;
       TMapping upperMapping = mGetMappingFunc(upperWidth);
       double upperError = MapperUtilities.GetAspectRatioError(
           upperMapping.AspectRatio, DesiredAspectRatio);
-      int upperSign = (int)Math.Sign(upperError);
+      int upperSign = Math.Sign(upperError);
       mMappingCount = 2;
 
       mBestMapping = lowerMapping;
@@ -97,7 +97,7 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
         TMapping midMapping = mGetMappingFunc(midWidth);
         double midError = MapperUtilities.GetAspectRatioError(
             midMapping.AspectRatio, DesiredAspectRatio);
-        int midSign = (int)Math.Sign(midError);
+        int midSign = Math.Sign(midError);
 
         if (Math.Abs(midError) < Math.Abs(mBestError))
         {

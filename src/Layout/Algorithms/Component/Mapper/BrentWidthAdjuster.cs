@@ -65,11 +65,11 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
       // Both end evaluations go through brent_func, so they count toward the mapping total and can
       // become the best result.
       double lowerError = brent_func(lowerWidth);
-      int lowerSign = (int)Math.Sign(lowerError);
+      int lowerSign = Math.Sign(lowerError);
 
       double upperWidth = mUpperWidth;
       double upperError = brent_func(upperWidth);
-      int upperSign = (int)Math.Sign(upperError);
+      int upperSign = Math.Sign(upperError);
 
       // Brent's method needs a bracketed root; without a sign change the better of the two ends is
       // returned.

@@ -145,10 +145,10 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
 
         private Node GrowRight(double w, double h)
         {
-            Node down = new Node(mRoot.W, 0, w, mRoot.H);
+            Node right = new Node(mRoot.W, 0, w, mRoot.H);
             // The old root becomes the left child and the new strip the right child, so earlier
             // placements keep their coordinates.
-            mRoot = new Node(true, 0, 0, mRoot.W + w, mRoot.H, mRoot, down);
+            mRoot = new Node(true, 0, 0, mRoot.W + w, mRoot.H, mRoot, right);
 
             Node slot = FindNode(mRoot, w, h);
             if (slot != null)
@@ -161,8 +161,8 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
 
         private Node GrowDown(double w, double h)
         {
-            Node right = new Node(0, mRoot.H, mRoot.W, h);
-            mRoot = new Node(true, 0, 0, mRoot.W, mRoot.H + h, right, mRoot);
+            Node down = new Node(0, mRoot.H, mRoot.W, h);
+            mRoot = new Node(true, 0, 0, mRoot.W, mRoot.H + h, down, mRoot);
 
             Node slot = FindNode(mRoot, w, h);
             if (slot != null)

@@ -39,22 +39,22 @@ namespace i2.Notebook.NuGraph.Extensions.Layout.Algorithms.Component.Mapper
 
             // The widest component is the smallest usable width and the sum of widths (one row)
             // the largest, so the search runs between them.
-            var tileWidth = double.MaxValue;
-            var minComponentWidth = 0.0;
+            var widthTolerance = double.MaxValue;
+            var maxComponentWidth = 0.0;
             var totalWidth = 0.0;
             foreach (var compInfo in mSortedCompInfos)
             {
                 totalWidth += compInfo.Width;
-                minComponentWidth = Math.Max(minComponentWidth, compInfo.Width);
-                tileWidth = Math.Min(tileWidth, compInfo.Width);
+                maxComponentWidth = Math.Max(maxComponentWidth, compInfo.Width);
+                widthTolerance = Math.Min(widthTolerance, compInfo.Width);
             }
 
-            // The step is half the narrowest component width, 0.01 and 22 go to the bisector
-            // unchanged.
-            tileWidth = 0.5 * tileWidth;
+            // The width tolerance is half the narrowest component width; 0.01 and 22 go to the
+            // bisector unchanged.
+            widthTolerance = 0.5 * widthTolerance;
             var bisector = new BisectionWidthAdjuster<TMapping>(
                 new i2.NuGraph.Func<double,TMapping>(GetFixedWidthMapping),
-                DesiredAspectRatio, minComponentWidth, totalWidth, tileWidth, 0.01, 22);
+                DesiredAspectRatio, maxComponentWidth, totalWidth, widthTolerance, 0.01, 22);
             var answer = bisector.Compute();
 
             return answer;
