@@ -155,7 +155,7 @@ namespace i2.Notebook.NuGraph.Extensions
     /// <param name="k">Index to begin counting from.</param>
     /// <param name="links">List of LinkModels to check EndA and EndB on.</param>
     /// <returns>Number of consecutive LinkModels that have the same EndA and EndB.</returns>
-    private int GetN(int k, List<LinkModel> links)
+    private int GetRunLength(int k, List<LinkModel> links)
     {
       // Precondition: k must be a valid index; the result is always at least 1, so callers that
       // advance by it always make progress.
@@ -207,7 +207,7 @@ namespace i2.Notebook.NuGraph.Extensions
       List<LinkModel> links = ManagedChartUtilities.GetLinkModels(this.chartModel, true);
       // Maps a source vertex and a target vertex to the ChartGroupedEdge that aggregates
       // the LinkModels between them.
-      Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>> dictionary = new Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>>();
+      Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>> edgeLookup = new Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>>();
       // For every run of LinkModels through the links container...
       int startIndex = 0;
       // Every branch advances startIndex by the run length, including runs whose ends have no
@@ -222,7 +222,7 @@ namespace i2.Notebook.NuGraph.Extensions
         ChartGroupedVertex v2;
         endToVertex.TryGetValue(links[startIndex].EndB, out v2);
         // Get the number of consecutive links that share the same EndA and EndB as this one.
-        int count = this.GetN(startIndex, links);
+        int count = this.GetRunLength(startIndex, links);
         // If both ends map to a vertex...
         if (v1 != null && v2 != null)
         {
@@ -252,10 +252,10 @@ namespace i2.Notebook.NuGraph.Extensions
             LinkModel link = links[startIndex + index];
             // Add the v1 to v2 edge, unless the graph is directed and the link only points from B to A.
             if (!directed || link.Direction != LinkDirection.BtoA)
-              this.AddEdgeIfNecessary(link, v1, v2, directed, dictionary);
+              this.AddEdgeIfNecessary(link, v1, v2, directed, edgeLookup);
             // In a directed graph, add the v2 to v1 edge, unless the link only points from A to B.
             if (directed && link.Direction != LinkDirection.AtoB)
-              this.AddEdgeIfNecessary(link, v2, v1, true, dictionary);
+              this.AddEdgeIfNecessary(link, v2, v1, true, edgeLookup);
           }
         }
         // Adjust the startIndex of this iterator.
@@ -271,14 +271,14 @@ namespace i2.Notebook.NuGraph.Extensions
     /// <param name="v1">Source vertex.</param>
     /// <param name="v2">Target vertex.</param>
     /// <param name="directed">Whether edges have a direction.</param>
-    /// <param name="dictionary">Source and target vertex to the edge between them.</param>
-    private void AddEdgeIfNecessary(LinkModel link, ChartGroupedVertex v1, ChartGroupedVertex v2, bool directed, Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>> dictionary)
+    /// <param name="edgeLookup">Source and target vertex to the edge between them.</param>
+    private void AddEdgeIfNecessary(LinkModel link, ChartGroupedVertex v1, ChartGroupedVertex v2, bool directed, Dictionary<ChartGroupedVertex, Dictionary<ChartGroupedVertex, ChartGroupedEdge>> edgeLookup)
     {
       Dictionary<ChartGroupedVertex, ChartGroupedEdge> targets;
       ChartGroupedEdge edge = null;
-      if (dictionary.TryGetValue(v1, out targets))
+      if (edgeLookup.TryGetValue(v1, out targets))
         targets.TryGetValue(v2, out edge);
-      if (edge == null && !directed && dictionary.TryGetValue(v2, out targets))
+      if (edge == null && !directed && edgeLookup.TryGetValue(v2, out targets))
         targets.TryGetValue(v1, out edge);
       if (edge != null)
       {
@@ -287,10 +287,10 @@ namespace i2.Notebook.NuGraph.Extensions
       }
       edge = new ChartGroupedEdge(v1, v2, link);
       this.VisitedGraph.AddEdge(edge);
-      if (!dictionary.TryGetValue(v1, out targets))
+      if (!edgeLookup.TryGetValue(v1, out targets))
       {
         targets = new Dictionary<ChartGroupedVertex, ChartGroupedEdge>();
-        dictionary.Add(v1, targets);
+        edgeLookup.Add(v1, targets);
       }
       targets.Add(v2, edge);
     }

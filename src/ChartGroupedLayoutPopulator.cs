@@ -143,7 +143,7 @@ namespace i2.Notebook.NuGraph.Extensions
           LNEnd sourceEnd = ManagedChartUtilities.GetLNEnd(chart, cge.Vertex1.ChartEndModel);
           // Reference equality relies on GetLNEnd returning the same wrapper instance as link.End1
           // for the same end.
-          bool EndA = Object.ReferenceEquals(sourceEnd, link.End1);
+          bool sourceIsEnd1 = Object.ReferenceEquals(sourceEnd, link.End1);
           // Clears again so a repeated pass over the first link cannot leave stale points.
           layout.ClearEdgePath(cge);
           // Copy the corners of the first link, in reverse order if the link runs from the edge's target.
@@ -153,7 +153,7 @@ namespace i2.Notebook.NuGraph.Extensions
             Point point = new Point(corner.X, corner.Y);
             // Inserting each corner at the front reverses the order, so points run from the edge's
             // source to its target. Corners c0,c1,c2 become c2,c1,c0.
-            if (EndA)
+            if (sourceIsEnd1)
               layout.AddControlPoint(cge, point);
             else
               layout.InsertControlPoint(cge, 0, point);

@@ -137,10 +137,10 @@ namespace i2.Notebook.NuGraph.Extensions
         this.mGroupableItem.Group.GetExtent(ref x, ref y, ref width, ref height);
       else
         this.mEnd.GetExtent(ref x, ref y, ref width, ref height);
-      geometry.PositionX = (double)x;
-      geometry.PositionY = (double)y;
-      geometry.Width = (double)width;
-      geometry.Height = (double)height;
+      geometry.PositionX = x;
+      geometry.PositionY = y;
+      geometry.Width = width;
+      geometry.Height = height;
     }
 
     /// <summary>
@@ -178,11 +178,10 @@ namespace i2.Notebook.NuGraph.Extensions
     {
       int x = chartEnd.X;
       int y = chartEnd.Y;
-      int x1 = 0, x2 = 0, w = 0, h = 0;
-      // Despite its name, x2 receives the extent's top Y.
-      chartEnd.GetExtent(ref x1, ref x2, ref w, ref h);
+      int x1 = 0, y1 = 0, w = 0, h = 0;
+      chartEnd.GetExtent(ref x1, ref y1, ref w, ref h);
       dx = x - x1;
-      dy = y - x2;
+      dy = y - y1;
     }
   }
 }
